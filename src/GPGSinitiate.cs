@@ -1,0 +1,108 @@
+using UnityEngine;
+using System.Collections.Generic;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+
+/// <summary>
+/// Keeps the cloud save dictionary and receives its load, save and conflict callbacks; the save and
+/// load calls cast Social.Active to PlayGamesPlatform, so they need that platform to be active.
+/// </summary>
+public class GPGSinitiate : MonoBehaviour, OnStateLoadedListener {
+    /// <summary>
+    /// Static, so only one sign-in attempt is made per app run across scene reloads, and a failed
+    /// attempt is not retried.
+    /// </summary>
+    private static bool triedOnce = false;
+    private bool cloudSynced = false;
+    private Dictionary<string, int> saveData = new Dictionary<string, int>();
+
+	// Use this for initialization
+	private void Start () {
+        PlayGamesPlatform.DebugLogEnabled = true;
+        if(!Social.localUser.authenticated)
+            PlayGamesPlatform.Activate();
+	}
+	
+	// Update is called once per frame
+	private void Update () {
+        // Authenticate is called every frame until its callback sets triedOnce, so several calls
+        // can be in flight before the first one returns.
+        if(!triedOnce && !Social.localUser.authenticated) {
+            Social.localUser.Authenticate((bool success) => { triedOnce = true; });
+        }
+	}
+
+    public void UpdateScore(int score) {
+        Social.ReportScore(score, "LEADERBOARD_SCORE_ID", (bool success) => {
+            print(success ? "Score updated to leaderboard" : "Score not posted");
+        });
+        
+    }
+
+    public void UpdateTopCylinder(int cylinderNo) {
+
+        Social.ReportScore(cylinderNo, "LEADERBOARD_CYLINDER_ID", (bool success) => {
+            print(success ? "Cylinder updated to leaderboard" : "Cylinder not posted");
+        });
+
+    }
+
+    public void ShowLeaderboard() {
+        Social.ShowLeaderboardUI();
+    }
+
+    public void ShowAchievements() {
+        Social.ShowAchievementsUI();
+    }
+
+    private void SaveState() {
+        // The save is a JSON object of string keys to ints, written to cloud slot 0, the same slot
+        // LoadState reads.
+        byte[] data = System.Text.Encoding.Default.GetBytes(MiniJSON.Json.Serialize(saveData));
+        int slotNumber = 0;
+        ((PlayGamesPlatform)Social.Active).UpdateState(slotNumber, data, this);
+    }
+
+    public void OnStateSaved(bool success, int slot) {
+        if(success) {
+            guiText.text = "Saved data";
+        }
+        else {
+            guiText.text = "Failed to save data";
+        }
+    }
+
+    private void LoadState() {
+        int slotNumber = 0;
+        ((PlayGamesPlatform)Social.Active).LoadState(slotNumber, this);
+    }
+
+    public void OnStateLoaded(bool success, int slot, byte[] data) {
+        if(success) {
+            print("OnStateLoaded success");
+
+            if(data == null) {
+                print("No data saved to the cloud yet...");
+                return;
+            }
+
+            // The result is null if the JSON does not deserialize to exactly a Dictionary<string,
+            // int>, which replaces the existing dictionary.
+            saveData = MiniJSON.Json.Deserialize(System.Text.Encoding.Default.GetString(data)) as Dictionary<string, int>;
+            print("The data is " + data.ToString());
+            guiText.text = System.Text.Encoding.Default.GetString(data);
+        }
+        else {
+            print("Failed loading");
+        }
+        
+    }
+
+    /// <summary>
+    /// On a conflict the server copy always wins and local changes are dropped.
+    /// </summary>
+    public byte[] OnStateConflict(int slot, byte[] local, byte[] server) {
+        print("OnStateConfilt");
+        return server;
+    }
+}
