@@ -49,6 +49,10 @@ public class GameGUI : MonoBehaviour {
 
     private void Awake() {
         Instance = this;
+        // The colours of the pickups, in the order of Powerup.PickupColor after None.
+        Powerup.progressColors = new System.Collections.Generic.Dictionary<Powerup.PickupColor, Color>();
+        for(int i = 0; i < progressColors.Length; i++)
+            Powerup.progressColors[(Powerup.PickupColor)(i + 1)] = progressColors[i];
 
         if(messageDisplay)
             MessageFreeze.messageDisplay = messageDisplay;
@@ -338,6 +342,11 @@ public class GameGUI : MonoBehaviour {
             lastCombo = GameManager.Instance.currCombo;
         }
         GUI.Label(comboRect, "<size=" + smallComboFontSize + ">x</size>" + GameManager.Instance.currCombo, comboTextStyle);
+    }
+
+    // Called by the event at the end of the "unloading-reload" clip.
+    private void ReloadLevel() {
+        Application.LoadLevel(Application.loadedLevel);
     }
 
     public void SetNumCoins(int numCoins, int increment = 0) {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PowerupSpawnpoint : MonoBehaviour
+{
+    public float fallSpeed;
+}
