@@ -73,6 +73,8 @@ public static class Program
                 }
                 Host.Press(rest);
                 Host.Step();
+                // One more frame, so the screen shows what the press did.
+                Host.Step();
                 break;
             case "enter":
             case "exit":

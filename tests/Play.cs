@@ -72,16 +72,55 @@ static class Play
         }
     }
 
-    // From the logo to the main menu.
-    public static void ToMenu()
+    // What the commands print.
+    public static string Output(params string[] commands)
     {
-        Start();
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Do(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
+    // From the logo to the main menu.
+    public static void ToMenu(bool debug = false)
+    {
+        Start("Menu", debug);
         Do("wait 2.1", "tap", "wait 3.1");
     }
 
     public static bool Shows(string line)
     {
         return Host.screen.Contains(line);
+    }
+
+    // From the menu into a run, its first frame done.
+    public static void ToGame()
+    {
+        ToMenu();
+        Do("click Start playing", "wait 0.1");
+    }
+
+    // Drops blocks, one a tenth of a second, until the condition holds.
+    public static void DropUntil(Func<bool> condition)
+    {
+        for(int i = 0; i < 40 && !condition(); i++)
+        {
+            Do("enter DropTrigger", "wait 0.1");
+        }
+        Assert.True(condition());
+    }
+
+    public static GameObject Latest(string name)
+    {
+        return Host.objects.LastOrDefault(o => o.name == name + "(Clone)");
     }
 
     public static T Get<T>(string objectName)
