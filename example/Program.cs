@@ -88,7 +88,7 @@ public static class Program
                 Host.Touch(a, b, words[0] == "enter");
                 break;
             case "send":
-                GameObject target = Host.objects.FirstOrDefault(o => words.Length > 2 && o.name == words[1]);
+                GameObject target = Host.objects.FirstOrDefault(o => words.Length > 2 && o.name == words[1] && o.activeInHierarchy);
                 if(target == null)
                 {
                     Console.WriteLine("No object " + rest);

@@ -182,6 +182,8 @@ public static class Scenes
 
     static void Game()
     {
+        // First, so the saved data is read before anything asks for it.
+        Add<PlayerData>(Obj("PlayerData"));
         GameObject rig = Obj("Rig");
         GameObject cam = Obj("Main Camera", rig.transform, 0f, 3f);
         cam.tag = "MainCamera";
@@ -268,7 +270,6 @@ public static class Scenes
         Host.Set(manager, "startingBlock", start);
 
         GameObject gui = Obj("GUI");
-        Add<PlayerData>(gui);
         Host.Set(Add<UIsetup>(gui), "useSkin", new GUISkin());
         Animation unloading = Add<Animation>(gui, a => a.clips = new[] { Anim("unloading-reload", 1f, "ReloadLevel") });
         Add<FacebookFunctions>(gui);
@@ -348,7 +349,7 @@ public static class Scenes
         Add<RemoveBlock>(Add<Collider>(Obj("Remover", null, 0f, -20f)).gameObject);
     }
 
-    // Four layers; the first has an intro and a pulse curve, the second an outro, the third a break.
+    // Four layers; the first has a pulse curve and an outro, the second an intro, the third a break.
     static BGMset MusicSet(string name, int difficulty)
     {
         BGMset set = Add<BGMset>(Prefab("Music " + name), s => { s.difficulty = difficulty; s.BPM = 120f; });
@@ -356,11 +357,11 @@ public static class Scenes
         {
             set.bgms[i] = new BGMHolder { audioClip = Clip(name + "-layer" + i, 8f) };
         }
-        set.bgms[0].introClip = Clip(name + "-intro", 2f);
         set.bgms[0].usePulseCurve = true;
         set.bgms[0].pulseCurve = new AnimationCurve(new Keyframe(0f, 1.5f), new Keyframe(1f, 0.5f));
         set.bgms[0].beatsInPulseCurve = 1f;
-        set.bgms[1].outroClip = Clip(name + "-outro", 1f);
+        set.bgms[0].outroClip = Clip(name + "-outro", 1f);
+        set.bgms[1].introClip = Clip(name + "-intro", 2f);
         set.bgms[2].breakClip = Clip(name + "-break", 1f);
         return set;
     }

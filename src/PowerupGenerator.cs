@@ -84,7 +84,7 @@ public class PowerupGenerator : MonoBehaviour
 				// above the max it never does. Example: 10 and 20 with health 15 give a 50%
 				// chance.
 				bool healthSpawnChance = Random.value >= (Protagonist.Instance.health - minHealthSpawnTrigger) / (maxHealthSpawnTrigger - minHealthSpawnTrigger);
-				List<Powerup> newPowerup = healthSpawnChance ? spawnGroups[i].SpawnSpecific(healthPowerup, transform) : spawnGroups[i].SpawnPowerup(transform);
+				List<Powerup> newPowerup = healthSpawnChance ? spawnGroups[i].SpawnSpecific(healthPowerup, transform) : spawnGroups[i].SpawnPowerup(transform, spawnGroups[i].spawnAtOnce);
 				if(newPowerup.Count > 0)
 				{
 					// Only the first spawned powerup is tracked, so only it can bring PowerupEnded

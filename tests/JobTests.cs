@@ -302,4 +302,102 @@ public class JobTests
         Play.Do("wait 0.6", "click Exit to menu", "wait 0.1");
         Assert.Equal(0, Application.loadedLevel);
     }
+
+    [Fact]
+    public void TheTutorialFreezesPagesUnfreezesWhileHeldAndIsRemembered()
+    {
+        Play.ToGame();
+        Play.DropUntil(() => GameManager.Instance.blockProgress >= 1f);
+        Play.Do("wait 14");
+        Assert.True(MessageFreeze.isFrozen);
+        Assert.True(Play.Shows("image  [tutorial-pickups]"));
+        Play.Do("hold 0.5 0.9", "wait 0.1", "release");
+        Assert.True(Play.Shows("image  [tutorial-pickups]"));
+        Play.Do("hold 0.5 0.1");
+        Assert.True(Play.Shows("image  [tutorial-colours]"));
+        Play.Do("wait 1");
+        Assert.InRange(Time.timeScale, 0.1f, 0.9f);
+        Play.Do("release");
+        Assert.Equal(0f, Time.timeScale);
+        Play.Do("hold 0.5 0.1", "wait 1", "release");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(MessageFreeze.isFrozen);
+        Assert.True(PlayerData.TutorialShown("Tutorial_block_1"));
+
+        Play.Restart("Game");
+        Play.Do("wait 0.1");
+        Assert.Null(Play.Get<MessageFreeze>("Tutorial"));
+    }
+
+    [Fact]
+    public void MusicStartsWithItsIntroFollowsProgressAndChangesSetWithDifficulty()
+    {
+        Play.ToGame();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        Play.Do("wait 1");
+        Assert.Empty(Host.sounds);
+        Play.Do("enter MusicTrigger", "wait 0.1");
+        Assert.Equal(new[] { "calm-layer0" }, Host.sounds);
+        Play.DropUntil(() => GameManager.Instance.blockProgress >= 1f);
+        Play.Do("wait 4.2");
+        Assert.Equal(new[] { "calm-layer0", "calm-intro", "calm-outro", "calm-layer1" }, Host.sounds);
+        Play.DropUntil(() => GameManager.Instance.blockProgress >= 2f);
+        Play.Do("wait 2.1");
+        Assert.Equal(new[] { "calm-layer2", "calm-break" }, Host.sounds.Skip(4));
+        Play.DropUntil(() => GameManager.Instance.currDifficulty == 1);
+        Play.Do("wait 2.1");
+        Assert.Equal("drive-layer0", Host.sounds.Last());
+
+        MusicPulseApply apply = Play.Get<MusicPulseApply>("Tower");
+        Assert.Equal(MusicPulse.currentPulseColor, apply.particleSystems[0].startColor);
+        Assert.NotEqual(Color.red, apply.sharedMaterials[0].sharedMat.GetColor("_EmColor"));
+    }
+
+    [Fact]
+    public void AchievementsForScoreReach10xFlawlessAndPickupsAreSavedAndReported()
+    {
+        Play.ToMenu();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        PlayerData.BatchSettings(new StrInt("StartAt5", 1), new StrInt("Continue_difficulty", 8), new StrInt("Continue_score", 10000), new StrInt("Continue_maxHealth", 30));
+        Play.Do("click Start playing", "click Continue (9x)", "wait 0.1");
+        Host.Set(GameManager.Instance, "flawlessCount", 5);
+        Play.DropUntil(() => GameManager.Instance.currDifficulty == 9);
+        Play.Do("wait 14");
+        Play.Do("enter " + Host.objects.First(o => o.name.EndsWith("(Clone)") && o.GetComponent<Powerup>() != null).name);
+        Assert.Equal(100, PlayerData.GetAchievement("Score high 1"));
+        Assert.Equal(100, PlayerData.GetAchievement("Reach 10x"));
+        Assert.Equal(100, PlayerData.GetAchievement("Flawless 5 cylinders"));
+        Assert.Equal(1, PlayerData.GetAchievement("Collect powerups") + PlayerData.GetAchievement("Collect orbs"));
+        Play.Do("escape", "click Exit to menu", "wait 0.1", "click Extras");
+        Assert.Contains("Reach 10x: 100%", Play.Output("click Achievements"));
+    }
+
+    [Fact]
+    public void SceneHelpersDoTheirParts()
+    {
+        Play.ToGame();
+        PlayerData.SetUpgrade("Skin", 1);
+        Play.Restart("Game");
+        Play.Do("wait 0.1");
+        Assert.Equal(40, UIsetup.skin.label.fontSize);
+        Assert.True(Play.Get<Transform>("GoldSkin").gameObject.activeSelf);
+        Assert.False(Play.Get<Transform>("ClassicSkin").gameObject.activeSelf);
+        Play.Do("wait 0.6", "send Hint FadeOut", "wait 0.5");
+        Assert.True(Play.Shows("label  60.00 FPS"));
+        Assert.True(Play.Shows("text   Tap left or right to spin the block (alpha 0.50)"));
+
+        Play.DropUntil(() => Play.Latest("PlainBlock") != null && Play.Latest("StopBlock") != null);
+        Transform block = Play.Latest("PlainBlock").transform;
+        Play.Do("enter Activator " + "Player");
+        Assert.True(Host.objects.First(o => o.name == "Lights" && o.transform.root == block).activeSelf);
+        Assert.False(Host.objects.First(o => o.name == "Gate" && o.transform.root == block).activeSelf);
+        Play.Do("send Planet SelfDestruct", "exit Remover BlockEnd", "wait 0.1");
+        Assert.Null(Host.Find("StartBlock"));
+        Assert.DoesNotContain(Host.objects, o => o.name == "Planet" && o.activeInHierarchy);
+
+        Protagonist.Instance.TakeDamage(30);
+        GameObject death = Play.Latest("DeathFX");
+        Play.Do("wait 0.6");
+        Assert.True(death == null);
+    }
 }

@@ -111,9 +111,13 @@ namespace UnityEngine
             }
         }
 
-        // Calls the method on every component that has it, whatever its access.
+        // Calls the method on every component that has it, whatever its access; inactive objects hear nothing.
         public void SendMessage(string methodName, object value = null)
         {
+            if(!activeInHierarchy)
+            {
+                return;
+            }
             bool received = false;
             foreach(Component c in components.ToArray())
             {
