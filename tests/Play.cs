@@ -118,6 +118,21 @@ static class Play
         Assert.True(condition());
     }
 
+    // A copy of the scene's pickup touches the player, as a spawned one would.
+    public static void Pick(string pickup)
+    {
+        Host.Touch((GameObject)UnityEngine.Object.Instantiate(Host.Find(pickup)), Protagonist.Instance.gameObject, true);
+    }
+
+    // Into the game from a saved continue at this difficulty.
+    public static void Continue(int difficulty, bool editor = false)
+    {
+        Start("Menu", false, editor);
+        PlayerData.AddTutorial("Tutorial_block_1");
+        PlayerData.BatchSettings(new StrInt("StartAt5", 1), new StrInt("Continue_difficulty", difficulty), new StrInt("Continue_maxHealth", 30));
+        Do("wait 2.1", "tap", "wait 3.1", "click Start playing", "click Continue (" + (difficulty + 1) + "x)", "wait 0.1");
+    }
+
     public static GameObject Latest(string name)
     {
         return Host.objects.LastOrDefault(o => o.name == name + "(Clone)");

@@ -55,7 +55,7 @@ namespace UnityEngine
             }
             catch(TargetInvocationException e)
             {
-                Host.exceptions.Add(e.InnerException.ToString()); Console.WriteLine(e.InnerException);
+                Host.exceptions.Add(e.InnerException.ToString());
                 Debug.Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (in " + c.GetType().Name + "." + name + ")");
             }
             return true;

@@ -1,0 +1,221 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The rules, branches and error paths the jobs rest on.
+public class ProtagonistTests
+{
+    [Fact]
+    public void ShieldPointsTakeTheHitFirstATimedShieldTakesAllAndHalfDamageRoundsDown()
+    {
+        Play.ToGame();
+        Protagonist p = Protagonist.Instance;
+        p.AddShield(4);
+        Assert.Equal(Protagonist.DamageTaken.Shield, p.TakeDamage(10));
+        Assert.Equal(24, p.health);
+        Assert.Equal(0, p.shield);
+        Assert.Equal(Protagonist.DamageTaken.None, p.TakeDamage(10));
+        Play.Do("wait 0.6");
+        p.AddShieldTime(2f);
+        Assert.Equal(Protagonist.DamageTaken.Shield, p.TakeDamage(10));
+        Assert.Equal(24, p.health);
+        Play.Do("wait 2.1");
+        p.takeHalfDamage = true;
+        Assert.Equal(Protagonist.DamageTaken.Health, p.TakeDamage(15));
+        Assert.Equal(17, p.health);
+        Play.Do("wait 0.6");
+        p.TakeDamage(40);
+        Assert.Equal(0, p.health);
+        Assert.True(GameManager.Instance.gameEnded);
+    }
+
+    [Fact]
+    public void OvershieldRisesAboveTheMaximumAndAFillStopsThere()
+    {
+        Play.ToGame();
+        Protagonist p = Protagonist.Instance;
+        p.AddShield(25);
+        Assert.Equal(10, p.shield);
+        p.AddShield(5, true);
+        Assert.Equal(15, p.shield);
+        p.AddShield(5);
+        Assert.Equal(15, p.shield);
+    }
+
+    [Fact]
+    public void ABoostKeepsThePlayerInvincibleUntilHalfASecondAfterItEnds()
+    {
+        Play.ToGame();
+        Protagonist p = Protagonist.Instance;
+        p.BoostForSeconds(1f);
+        Assert.True(p.isBoosting);
+        Assert.Equal(Protagonist.DamageTaken.None, p.TakeDamage(10));
+        Play.Do("wait 1.1");
+        Assert.False(p.isBoosting);
+        Assert.True(p.isInvincible);
+        Play.Do("wait 0.5");
+        Assert.Equal(Protagonist.DamageTaken.Health, p.TakeDamage(10));
+    }
+}
+
+public class GameManagerTests
+{
+    [Fact]
+    public void ProgressGainsScaleWithColourPowerupProgressWithTheLevelAndTheComboFollows()
+    {
+        Play.ToGame();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        GameManager gm = GameManager.Instance;
+        gm.AdjustProgress(1.2f);
+        Assert.Equal(1.2f, gm.blockProgress, 4);
+        gm.AdjustProgress(1f, false);
+        Assert.Equal(1.7f, gm.blockProgress, 4);
+        gm.AdjustProgress(-5f);
+        Assert.Equal(0f, gm.blockProgress);
+        for(int i = 0; i < 4; i++)
+        {
+            Play.Pick("GreenOrb");
+        }
+        Assert.Equal(1.125f, gm.blockProgress, 4);
+        Play.Do("wait 0.1");
+        Assert.Equal(4, gm.currCombo);
+        gm.AdjustProgress(2f);
+        Assert.Equal(3f, gm.blockProgress);
+        Assert.True(Protagonist.Instance.isBoosting);
+    }
+
+    [Fact]
+    public void AContinueRestoresItsSaveOnceAndPicksTheBlockSetOfItsDifficulty()
+    {
+        Play.Start("Menu", false, true);
+        PlayerData.BatchSettings(new StrInt("Continue_difficulty", 4), new StrInt("Continue_score", 1234), new StrInt("Continue_maxHealth", 40), new StrInt("Continue_maxShield", 20), new StrInt("Continue_shield", 5), new StrInt("Continue_boostLevel", 2));
+        Play.Restart("Game", false, true);
+        Play.Do("wait 0.1");
+        Assert.Equal(4, GameManager.Instance.currDifficulty);
+        Assert.InRange(GameManager.Instance.currScore, 1234, 1300);
+        Assert.Equal(40, Protagonist.Instance.health);
+        Assert.Equal(25, Protagonist.Instance.shield);
+        Assert.Equal(2, Powerup.boostLevel);
+        Assert.True(Play.Shows("label  Current block set: Fast"));
+        Assert.Equal(0, PlayerData.GetSetting("Continue_difficulty"));
+    }
+
+    [Fact]
+    public void AStartPointIsCappedAtTenXAndSavedAsAContinueWhileUpgradesApply()
+    {
+        Play.Start();
+        PlayerData.SetSetting("StartAt", 12);
+        PlayerData.SetUpgrade("Health", 1);
+        Play.Restart("Game");
+        Play.Do("wait 0.1");
+        Assert.Equal(9, GameManager.Instance.currDifficulty);
+        Assert.Equal(0, PlayerData.GetSetting("StartAt"));
+        Assert.Equal(9, PlayerData.GetSetting("Continue_difficulty"));
+        Assert.Equal(40, Protagonist.Instance.maxHealth);
+    }
+
+    [Fact]
+    public void WithoutAFurtherBlockSetTheRunSpeedsUpEveryFewCylinders()
+    {
+        Play.Continue(2);
+        GameManager gm = GameManager.Instance;
+        Play.DropUntil(() => gm.currDifficulty == 4);
+        Assert.Equal(1f, Play.Private<float>(gm, "lateGameSpeedFactor"));
+        Play.DropUntil(() => gm.currDifficulty == 5);
+        Assert.Equal(1.25f, Play.Private<float>(gm, "lateGameSpeedFactor"));
+    }
+}
+
+public class PowerupTests
+{
+    [Fact]
+    public void ColourFillsWithOneColourDrainsWithAnotherAndFullColourDoublesCoins()
+    {
+        Play.Continue(2);
+        Play.Pick("GreenOrb");
+        Play.Pick("GreenOrb");
+        Assert.Equal(Powerup.PickupColor.None, Powerup.currentColorAlignment);
+        Assert.Equal(30, PlayerData.GetUpgrade("Coins"));
+        Play.Pick("GreenOrb");
+        Assert.Equal(Powerup.PickupColor.Green, Powerup.currentColorAlignment);
+        Assert.Equal(45, PlayerData.GetUpgrade("Coins"));
+        Play.Pick("GreenOrb");
+        Assert.Equal(75, PlayerData.GetUpgrade("Coins"));
+        Play.Pick("BlueOrb");
+        Assert.Equal(0.65f, Powerup.currColorAmount, 4);
+        Assert.Equal(Powerup.PickupColor.None, Powerup.currentColorAlignment);
+        Play.Pick("BlueOrb");
+        Play.Pick("BlueOrb");
+        Assert.Equal(0f, Powerup.currColorAmount);
+        for(int i = 0; i < 3; i++)
+        {
+            Play.Pick("BlueOrb");
+        }
+        Assert.Equal(Powerup.PickupColor.Blue, Powerup.currentColorAlignment);
+    }
+
+    [Fact]
+    public void HigherDifficultiesKeepMoreObstaclesAndSpawnSeveralPowerupsAtOnce()
+    {
+        Play.Continue(3);
+        Play.DropUntil(() => Play.Latest("PlainBlock") != null && GameManager.Instance.blockProgress >= 1f);
+        Transform block = Play.Latest("PlainBlock").transform;
+        Assert.InRange(Host.objects.Count(o => o.name == "Obstacle" && o.transform.root == block), 2, 3);
+        for(int i = 0; i < 200 && !Host.objects.Any(o => o.name.EndsWith("(Clone)") && o.GetComponent<Powerup>() != null); i++)
+        {
+            Play.Do("wait 0.1");
+        }
+        Assert.Equal(2, Host.objects.Count(o => o.name.EndsWith("(Clone)") && o.GetComponent<Powerup>() != null));
+    }
+}
+
+public class ShopTests
+{
+    [Fact]
+    public void PagesStartAtZeroAndEndWithTheList()
+    {
+        Play.Start();
+        ShopGUI shop = Play.Get<ShopGUI>("Menu");
+        shop.nextPageAt = new[] { 5 };
+        shop.listUpto = 4;
+        Play.Do("wait 2.1", "tap", "wait 3.1", "click Upgrades & skins");
+        Assert.True(Play.Shows("label  Health"));
+        Assert.True(Play.Shows("label  Gold skin"));
+        Assert.False(Play.Shows("button >>"));
+    }
+
+    [Fact]
+    public void LevelsCoinsAndListConditionsDecideWhatIsOffered()
+    {
+        Play.ToMenu();
+        PlayerData.SetUpgrade("Health", 3);
+        PlayerData.SetUpgrade("Shield", 2);
+        Play.Do("click Upgrades & skins");
+        Assert.True(Play.Shows("label  Maxed out"));
+        Assert.True(Play.Shows("label  Cost : 200"));
+        Play.Do("click >>");
+        Assert.True(Play.Shows("label  Mega shield"));
+        Play.Get<ShopGUI>("Menu").upgrades[6].listCondition.listIfGreater = false;
+        Play.Do("wait 0.1");
+        Assert.False(Play.Shows("label  Mega shield"));
+    }
+}
+
+public class MusicTests
+{
+    [Fact]
+    public void ALayerChangeWaitsForABeatDivisibleByShiftOnBeatAndAnUnknownLayerIsDropped()
+    {
+        Play.ToGame();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        Play.Do("enter MusicTrigger", "wait 0.6");
+        MusicPulse.SetBGM(1);
+        Play.Do("wait 1");
+        Assert.Equal(new[] { "calm-layer0" }, Host.sounds);
+        Play.Do("wait 0.5");
+        Assert.Contains("calm-intro", Host.sounds);
+        MusicPulse.SetBGM(7);
+        Play.Do("wait 4.5");
+        Assert.DoesNotContain(Host.sounds, s => s.Contains("layer3") || s.Contains("layer2"));
+    }
+}
