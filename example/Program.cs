@@ -20,6 +20,8 @@ public static class Program
         }
     }
 
+    static int soundsShown;
+
     static float Number(string[] words, int index, float otherwise)
     {
         return words.Length > index ? float.Parse(words[index], CultureInfo.InvariantCulture) : otherwise;
@@ -101,6 +103,11 @@ public static class Program
                 foreach(string s in Host.screen)
                 {
                     Console.WriteLine(s);
+                }
+                // And what was heard since the last show.
+                for(; soundsShown < Host.sounds.Count; soundsShown++)
+                {
+                    Console.WriteLine("sound  " + Host.sounds[soundsShown]);
                 }
                 Console.WriteLine("--------------");
                 break;

@@ -69,6 +69,7 @@ static class Play
         foreach(string command in commands)
         {
             Program.Run(command);
+            Assert.Empty(Host.exceptions);
         }
     }
 
