@@ -36,7 +36,7 @@ public class BlockHolder : MonoBehaviour
         }
 
         float angle = isCylinder ? 180f * Time.deltaTime : 90f;
-        transform.rotation = transform.rotation * Quaternion.Euler(0f, right ? -angle : angle, 0f);
+        transform.rotation = transform.rotation * Quaternion.Euler(0f, right ? angle : -angle, 0f);
     }
 
     public void SetSelected(bool isSelected)

@@ -153,11 +153,11 @@ public class JobTests
         Assert.Equal(-3f, block.position.y - y, 1);
         Assert.Equal(3, GameManager.Instance.currScore);
         Play.Do("tap 0.9");
-        Assert.Equal(-1f, block.forward.x, 3);
+        Assert.Equal(1f, block.forward.x, 3);
         Play.Do("left", "left");
-        Assert.Equal(1f, block.forward.x, 3);
+        Assert.Equal(-1f, block.forward.x, 3);
         Play.Do("tap 0.5");
-        Assert.Equal(1f, block.forward.x, 3);
+        Assert.Equal(-1f, block.forward.x, 3);
     }
 
     [Fact]
@@ -170,8 +170,11 @@ public class JobTests
         Play.DropUntil(() => GameManager.Instance.isCylinderMode);
         Assert.True(GameManager.Instance.cylinderSpeedFX.enableEmission);
         Transform cylinder = Play.Latest("CylinderBlock").transform;
-        Play.Do("hold 0.1", "wait 0.5", "release");
-        Assert.Equal(-1f, cylinder.forward.x, 1);
+        Vector3 turned = Quaternion.Euler(0f, -90f, 0f) * cylinder.forward;
+        Play.Do("hold 0.1", "wait 0.483", "release");
+        Assert.Equal(turned.x, cylinder.forward.x, 1);
+        Assert.Equal(turned.z, cylinder.forward.z, 1);
+        Assert.Equal(-1, Protagonist.Instance.cylinderSpin);
         Play.Do("enter DropTrigger", "wait 0.1");
         Assert.Equal(1, GameManager.Instance.currDifficulty);
         Assert.False(GameManager.Instance.isCylinderMode);
