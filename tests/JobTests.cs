@@ -171,10 +171,11 @@ public class JobTests
         Assert.True(GameManager.Instance.cylinderSpeedFX.enableEmission);
         Transform cylinder = Play.Latest("CylinderBlock").transform;
         Vector3 turned = Quaternion.Euler(0f, -90f, 0f) * cylinder.forward;
-        Play.Do("hold 0.1", "wait 0.483", "release");
+        Play.Do("hold 0.1", "wait 0.483");
+        Assert.Equal(-1, Protagonist.Instance.cylinderSpin);
+        Play.Do("release");
         Assert.Equal(turned.x, cylinder.forward.x, 1);
         Assert.Equal(turned.z, cylinder.forward.z, 1);
-        Assert.Equal(-1, Protagonist.Instance.cylinderSpin);
         Play.Do("enter DropTrigger", "wait 0.1");
         Assert.Equal(1, GameManager.Instance.currDifficulty);
         Assert.False(GameManager.Instance.isCylinderMode);
