@@ -9,7 +9,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in");
+        string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "unity-stand-in");
         Host.Setup(720, 1280, data, args.Contains("--editor"), args.Contains("--debug"), Environment.TickCount);
         Scenes.Register();
         Host.LoadScene("Menu");

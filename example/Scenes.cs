@@ -172,6 +172,8 @@ public static class Scenes
         Add<Collider>(go);
         set(Add<Powerup>(go, p =>
         {
+            // A powerup; the orbs say Orb.
+            p.type = Powerup.PickupType.Powerup;
             p.boostTime = p.shieldTime = p.healAmount = 0f;
             p.shieldAmount = 0;
             p.pickupPFX = effect;
@@ -311,6 +313,13 @@ public static class Scenes
         Transform heal = Pickup("HealPickup", sparkle, p => p.healAmount = 0.333f);
         Transform boost = Pickup("BoostPickup", sparkle, p => p.boostTime = 3f);
         Transform shield = Pickup("ShieldPickup", sparkle, p => p.shieldAmount = 10);
+        Add<CollectableGenerator>(Obj("Collectables"), c =>
+        {
+            c.pickupSound1 = Clip("orb-1");
+            c.pickupSound2 = Clip("orb-2");
+            c.pickupSound3 = Clip("orb-3");
+            c.pickupResetSound = Clip("orb-reset");
+        });
         Transform greenOrb = Pickup("GreenOrb", sparkle, p => { p.type = Powerup.PickupType.Orb; p.pickupColor = Powerup.PickupColor.Green; p.coinsAmount = 5; p.progressAmount = 0.5f; });
         Transform blueOrb = Pickup("BlueOrb", sparkle, p => { p.type = Powerup.PickupType.Orb; p.pickupColor = Powerup.PickupColor.Blue; p.coinsAmount = 5; p.progressAmount = 0.5f; });
         MessageFreeze tutorial = Add<MessageFreeze>(Obj("Tutorial", generator.transform), m =>

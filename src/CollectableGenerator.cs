@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The flags and sounds shared with the collectable generator, which is not in this part of the
-/// program.
+/// The flags and sounds shared with the collectable generator; of the generator, this part of the
+/// program holds only the handing on of its orb sounds.
 /// </summary>
 public class CollectableGenerator : MonoBehaviour
 {
@@ -14,4 +14,17 @@ public class CollectableGenerator : MonoBehaviour
     public static AudioClip colorPickupSound2;
     public static AudioClip colorPickupSound3;
     public static AudioClip colorPickupResetSound;
+
+    public AudioClip pickupSound1;
+    public AudioClip pickupSound2;
+    public AudioClip pickupSound3;
+    public AudioClip pickupResetSound;
+
+    void Awake()
+    {
+        colorPickupSound1 = pickupSound1;
+        colorPickupSound2 = pickupSound2;
+        colorPickupSound3 = pickupSound3;
+        colorPickupResetSound = pickupResetSound;
+    }
 }

@@ -258,6 +258,7 @@ public class GameGUI : MonoBehaviour {
                 if(Application.isEditor && GUILayout.Button("Restart run")) {
                     PlayerData.RemoveSetting("Continue_difficulty");
                     Application.LoadLevel(Application.loadedLevel);
+                    Time.timeScale = 1f;
                 }
             }
             GUILayout.EndVertical();

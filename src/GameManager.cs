@@ -156,9 +156,9 @@ public class GameManager : MonoBehaviour {
 		if (blockSets.Length > currBSindex + 1) nextBlockSet = blockSets [currBSindex + 1];
 		if (nextBlockSet == null) {
 			//if there is no next block set calculate when to start ramping up speed
-			int multiplier = Mathf.CeilToInt ((difficulty - currBlockSet.difficulty) / (float)lateGameSpeed.everyDifficulty);
+			int multiplier = Mathf.FloorToInt ((difficulty - currBlockSet.difficulty) / (float)lateGameSpeed.everyDifficulty);
 			lateGameSpeedFactor += lateGameSpeed.increaseBy * multiplier;
-			nextSpeedupAt = currBlockSet.difficulty + multiplier * lateGameSpeed.everyDifficulty;
+			nextSpeedupAt = currBlockSet.difficulty + (multiplier + 1) * lateGameSpeed.everyDifficulty;
 		}
 
 		// if startingBlock defined use it, else find the first blockholder in the scene and use it
@@ -336,7 +336,7 @@ public class GameManager : MonoBehaviour {
 		// Entering a block that stops powerups cuts any boost to at most 0.65 seconds; leaving
 		// such a block resumes them.
 		if (currBlock.stopPowerups) {
-			if (player.isBoosting) player.BoostForSeconds (Mathf.Min (0.65f, player.boostTime), false, true);
+			if (player.isBoosting) player.BoostForSeconds (Mathf.Min (0.65f, player.boostTime), true, true);
 			PowerupGenerator.Instance.StopPowerups ();
 			CollectableGenerator.destroyAllCollectables = true;
 		} else if (oldBH.stopPowerups) {

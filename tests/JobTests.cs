@@ -60,6 +60,16 @@ public class JobTests
         Play.Do("escape", "click Visuals: Normal", "click Sounds: Off");
         Assert.True(bloom.enabled);
         Assert.Equal(1, PlayerPrefs.GetInt("SFX", 1));
+
+        // With the music off only the player's sounds are heard.
+        Play.Do("click Resume", "enter MusicTrigger", "wait 0.1");
+        Protagonist.Instance.TakeDamage(10);
+        Assert.Equal(new[] { "damage" }, Host.sounds);
+
+        Play.Restart();
+        Play.Do("wait 2.1", "tap", "wait 3.1", "click Options");
+        Assert.True(Play.Shows("button Music: Off"));
+        Assert.True(Play.Shows("button Pulsing glow: Off"));
     }
 
     [Fact]
@@ -263,18 +273,24 @@ public class JobTests
         Assert.True(Play.Shows("text   +7"));
         Assert.True(Play.Shows("text   7"));
         Assert.True(Play.Shows("text   " + GameManager.Instance.currScore));
-        Powerup.progressColors[Powerup.PickupColor.Green] = Color.green;
+        Assert.Contains(Host.screen, s => s.StartsWith("image  [progress]") && !s.Contains("color"));
+        for(int i = 0; i < 3; i++)
+        {
+            Play.Pick("GreenOrb");
+        }
         Play.Do("wait 0.1");
-        Assert.Equal(Color.white * 0.5f, Play.Get<GUITexture>("ProgressBar").color);
+        Assert.Contains(Host.screen, s => s.StartsWith("image  [progress]") && s.EndsWith(" (color 0.00, 1.00, 0.00, 1.00)"));
+        Assert.True(Play.Shows("image  [glow] (color 0.00, 1.00, 0.00, 1.00)"));
+        Play.Pick("BlueOrb");
+        Play.Do("wait 0.1");
+        Assert.Contains(Host.screen, s => s.StartsWith("image  [progress]") && s.Contains(" (color 0.1"));
     }
 
     [Fact]
     public void PauseStopsTimeAndExitAsksWhenProgressWouldBeLost()
     {
-        Play.ToMenu();
-        PlayerData.SetSetting("StartAt5", 1);
-        PlayerData.SetSetting("Continue_difficulty", 2);
-        Play.Do("click Start playing", "click Continue (3x)", "wait 0.1", "escape");
+        Play.Continue(2, editor: true);
+        Play.Do("escape");
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Play.Shows("image  [pause-menu]"));
         Play.Do("click Resume");
@@ -285,6 +301,10 @@ public class JobTests
         Play.Do("click No", "click Exit to menu", "click Yes", "wait 0.1");
         Assert.Equal(0, Application.loadedLevel);
         Assert.Equal(1f, Time.timeScale);
+
+        Play.Do("click Start playing", "click Start at 1X", "wait 0.1", "escape", "click Restart run", "wait 1");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(GameManager.Instance.currScore > 0);
     }
 
     [Fact]
@@ -366,14 +386,18 @@ public class JobTests
         Play.Do("click Start playing", "click Continue (9x)", "wait 0.1");
         Host.Set(GameManager.Instance, "flawlessCount", 5);
         Play.DropUntil(() => GameManager.Instance.currDifficulty == 9);
-        Play.Do("wait 14");
-        Play.Do("enter " + Host.objects.First(o => o.name.EndsWith("(Clone)") && o.GetComponent<Powerup>() != null).name);
+        Play.Pick("ShieldPickup");
+        Play.Pick("GreenOrb");
+        Play.Pick("BlueOrb");
         Assert.Equal(100, PlayerData.GetAchievement("Score high 1"));
         Assert.Equal(100, PlayerData.GetAchievement("Reach 10x"));
         Assert.Equal(100, PlayerData.GetAchievement("Flawless 5 cylinders"));
-        Assert.Equal(1, PlayerData.GetAchievement("Collect powerups") + PlayerData.GetAchievement("Collect orbs"));
+        Assert.Equal(1, PlayerData.GetAchievement("Collect powerups"));
+        Assert.Equal(2, PlayerData.GetAchievement("Collect orbs"));
         Play.Do("escape", "click Exit to menu", "wait 0.1", "click Extras");
-        Assert.Contains("Reach 10x: 100%", Play.Output("click Achievements"));
+        string shown = Play.Output("click Achievements");
+        Assert.Contains("Reach 10x: 100%", shown);
+        Assert.Contains("Collect powerups: 1%", shown);
     }
 
     [Fact]

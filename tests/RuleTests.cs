@@ -123,6 +123,31 @@ public class GameManagerTests
         Assert.Equal(1f, Play.Private<float>(gm, "lateGameSpeedFactor"));
         Play.DropUntil(() => gm.currDifficulty == 5);
         Assert.Equal(1.25f, Play.Private<float>(gm, "lateGameSpeedFactor"));
+
+        // A run that starts past the last set gets what a run that climbed there has.
+        Play.Continue(4);
+        gm = GameManager.Instance;
+        Assert.Equal(1f, Play.Private<float>(gm, "lateGameSpeedFactor"));
+        Play.DropUntil(() => gm.currDifficulty == 5);
+        Assert.Equal(1.25f, Play.Private<float>(gm, "lateGameSpeedFactor"));
+    }
+
+    [Fact]
+    public void EnteringABlockThatStopsPowerupsCutsABoost()
+    {
+        Play.ToGame();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        GameManager gm = GameManager.Instance;
+        Protagonist p = Protagonist.Instance;
+        for(int i = 0; i < 40 && !(gm.newDroppedBlock != null && gm.newDroppedBlock.stopPowerups); i++)
+        {
+            // Below max progress, whose own boost would hide the cut.
+            gm.AdjustProgress(1.1f - gm.blockProgress);
+            p.BoostForSeconds(2.9f, true);
+            Play.Do("wait 0.1", "enter DropTrigger");
+        }
+        Assert.True(gm.newDroppedBlock.stopPowerups);
+        Assert.InRange(p.boostTime, 0.01f, 0.65f);
     }
 }
 
@@ -152,6 +177,7 @@ public class PowerupTests
             Play.Pick("BlueOrb");
         }
         Assert.Equal(Powerup.PickupColor.Blue, Powerup.currentColorAlignment);
+        Assert.Equal(new[] { "orb-1", "orb-2", "orb-3", "orb-3", "orb-reset", "orb-reset", "orb-reset", "orb-1", "orb-2", "orb-3" }, Host.sounds);
     }
 
     [Fact]

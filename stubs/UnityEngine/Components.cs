@@ -107,7 +107,7 @@ namespace UnityEngine
         public static float volume = 1f;
     }
 
-    // Time runs on real time while playing; the host hears the clip's name.
+    // Time runs on real time while playing; the host hears the clip's name through the listener.
     public class AudioSource : Behaviour, IPlaying
     {
         public AudioClip clip;
@@ -123,7 +123,16 @@ namespace UnityEngine
             time = 0f;
             if(isPlaying)
             {
-                Host.sounds.Add(clip.name);
+                Hear(clip);
+            }
+        }
+
+        // Through the listener, silent at volume 0, unless this source ignores its volume.
+        void Hear(AudioClip heard)
+        {
+            if(AudioListener.volume > 0f || ignoreListenerVolume)
+            {
+                Host.sounds.Add(heard.name);
             }
         }
 
@@ -135,7 +144,7 @@ namespace UnityEngine
 
         public void PlayOneShot(AudioClip oneShot)
         {
-            Host.sounds.Add(oneShot.name);
+            Hear(oneShot);
         }
 
         // Blank clips hold only silence.
@@ -286,7 +295,7 @@ namespace UnityEngine
         {
             if(texture != null)
             {
-                lines.Add("image  [" + texture.name + "]" + (pixelInset.width != 0f ? " width " + pixelInset.width.ToString("F0") : ""));
+                lines.Add("image  [" + texture.name + "]" + (pixelInset.width != 0f ? " width " + pixelInset.width.ToString("F0") : "") + (color.Equals(new Color(0.5f, 0.5f, 0.5f, 0.5f)) ? "" : " (color " + color.r.ToString("F2") + ", " + color.g.ToString("F2") + ", " + color.b.ToString("F2") + ", " + color.a.ToString("F2") + ")"));
             }
         }
     }

@@ -214,6 +214,7 @@ namespace UnityEngine
         public static float Log10(float v) { return (float)Math.Log10(v); }
         public static float Ceil(float v) { return (float)Math.Ceiling(v); }
         public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
+        public static int FloorToInt(float v) { return (int)Math.Floor(v); }
         public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
     }
 

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine's static services: time, input, screen, application, preferences, logging, web requests and the social platform.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -81,13 +83,34 @@ namespace UnityEngine
         public static void OpenURL(string url) { Debug.Log("Opening " + url); }
     }
 
-    // Kept in memory for the run.
+    // Kept between runs, as on a device: one file in persistentDataPath, read on first use.
     public static class PlayerPrefs
     {
-        static Dictionary<string, int> ints = new Dictionary<string, int>();
+        static Dictionary<string, int> ints;
 
-        public static int GetInt(string key, int defaultValue = 0) { int v; return ints.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { ints[key] = value; }
+        static string file { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+
+        static Dictionary<string, int> Ints()
+        {
+            if(ints == null)
+            {
+                ints = new Dictionary<string, int>();
+                foreach(string line in File.Exists(file) ? File.ReadAllLines(file) : new string[0])
+                {
+                    int split = line.LastIndexOf('=');
+                    ints[line.Substring(0, split)] = int.Parse(line.Substring(split + 1));
+                }
+            }
+            return ints;
+        }
+
+        public static int GetInt(string key, int defaultValue = 0) { int v; return Ints().TryGetValue(key, out v) ? v : defaultValue; }
+
+        public static void SetInt(string key, int value)
+        {
+            Ints()[key] = value;
+            File.WriteAllLines(file, ints.Select(p => p.Key + "=" + p.Value));
+        }
     }
 
     public static class Debug
