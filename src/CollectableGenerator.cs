@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The flags and sounds shared with the collectable generator; of the generator, this part of the
-/// program holds only the handing on of its orb sounds.
+/// The collectable generator's shared flags, and its orb sounds handed on to Powerup; the
+/// generating itself is not in this part of the program.
 /// </summary>
 public class CollectableGenerator : MonoBehaviour
 {
