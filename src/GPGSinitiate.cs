@@ -25,9 +25,9 @@ public class GPGSinitiate : MonoBehaviour, OnStateLoadedListener {
 	
 	// Update is called once per frame
 	private void Update () {
-        // Authenticate is called every frame until its callback sets triedOnce, so several calls
-        // can be in flight before the first one returns.
+        // Set before the call, so only one attempt is made while it has not returned.
         if(!triedOnce && !Social.localUser.authenticated) {
+            triedOnce = true;
             Social.localUser.Authenticate((bool success) => { triedOnce = true; });
         }
 	}
@@ -86,10 +86,11 @@ public class GPGSinitiate : MonoBehaviour, OnStateLoadedListener {
                 return;
             }
 
-            // The result is null if the JSON does not deserialize to exactly a Dictionary<string,
-            // int>, which replaces the existing dictionary.
-            saveData = MiniJSON.Json.Deserialize(System.Text.Encoding.Default.GetString(data)) as Dictionary<string, int>;
-            print("The data is " + data.ToString());
+            // The JSON object gives string keys to numbers, which replace the existing dictionary.
+            saveData = new Dictionary<string, int>();
+            foreach(KeyValuePair<string, object> entry in (Dictionary<string, object>)MiniJSON.Json.Deserialize(System.Text.Encoding.Default.GetString(data)))
+                saveData[entry.Key] = System.Convert.ToInt32(entry.Value);
+            print("The data is " + System.Text.Encoding.Default.GetString(data));
             guiText.text = System.Text.Encoding.Default.GetString(data);
         }
         else {

@@ -124,7 +124,7 @@ public class GameGUI : MonoBehaviour {
         }
         // Pausing is blocked while the reload animation plays, while a message freezes the game,
         // and once game over has begun.
-        if(Input.GetKeyUp(KeyCode.Escape) && !unloadingAnim.isPlaying && !MessageFreeze.isFrozen && gameOverTime <= 0f) {
+        if(Input.GetKeyUp(KeyCode.Escape) && !(unloadingAnim && unloadingAnim.isPlaying) && !MessageFreeze.isFrozen && gameOverTime <= 0f) {
             isPaused = !isPaused;
             Time.timeScale = isPaused ? 0 : 1;
             pauseMenu.gameObject.SetActive(isPaused);

@@ -218,7 +218,7 @@ public class MenuGUI : MonoBehaviour {
                     else LoadGame();
                 }
                 // Returns a negative value until the player picks a starting point.
-                int chosen = shopGUI.newGameMenu();
+                int chosen = shopGUI ? shopGUI.newGameMenu() : -1;
                 if(chosen >= 0)
                 {
 					PlayerData.SetSetting("StartAt",chosen);

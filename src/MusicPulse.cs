@@ -88,6 +88,7 @@ public class BGMHolder
         outroClip=newBGM.outroClip;
         breakClip=newBGM.breakClip;
         usePulseCurve=newBGM.usePulseCurve;
+        bps=newBGM.bps;
         replacement=null;
         if(usePulseCurve)
         {
@@ -134,7 +135,7 @@ public class BGMHolder
 public class MusicPulse : MonoBehaviour {
 
     /// <summary>
-    /// Fixed at four layers; CopyTo in Start needs the chosen set to have at most four.
+    /// Four layers until Start sizes it to the chosen set.
     /// </summary>
     private BGMHolder[] bgms=new BGMHolder[4];
 
@@ -190,6 +191,7 @@ public class MusicPulse : MonoBehaviour {
 
         Transform currBGMset = (Transform)Instantiate(bgmSets[randomizeAll? Random.Range(0,bgmSets.Length) : 0].transform);
         BGMset bgmSet=currBGMset.GetComponent<BGMset>();
+        bgms=new BGMHolder[bgmSet.bgms.Length];
         bgmSet.bgms.CopyTo(bgms,0);
         foreach(BGMHolder bgm in bgms)
         {
@@ -258,9 +260,10 @@ public class MusicPulse : MonoBehaviour {
             }
             if(chosenBGMset != null)
             {
-                for(int i=0;i!=bgms.Length;i++)
+                for(int i=0;i!=Mathf.Min(bgms.Length,chosenBGMset.bgms.Length);i++)
                 {
                     // Layers are matched by index between the current and chosen set.
+                    chosenBGMset.bgms[i].bpm=chosenBGMset.BPM;
                     bgms[i].Replace(chosenBGMset.bgms[i]);
                 }
             }
@@ -285,7 +288,7 @@ public class MusicPulse : MonoBehaviour {
                 currBGM.source.Play();
                 // Starts the new layer at the same position within its bar length
                 // (startWithinBeats beats) so they stay in time.
-                currBGM.source.time=lastBGM.source.time % (currBGM.startWithinBeats > 0 ?  currBGM.startWithinBeats * currBGM.bps : currBGM.source.clip.length);
+                currBGM.source.time=lastBGM.source.time % (currBGM.startWithinBeats > 0 ?  currBGM.startWithinBeats / currBGM.bps : currBGM.source.clip.length);
                 lastBGMindex= currBGMindex;
                 bgmLerp=0f;
                 // A plain crossfade lasts four beats' worth of rate, e.g. 2 bps gives 8 per
@@ -312,7 +315,7 @@ public class MusicPulse : MonoBehaviour {
             if(bgmLerp < 1f)
             {
                 currBGM.source.volume=bgmLerp;
-                lastBGM.source.volume=1f-invLerpFactor;
+                lastBGM.source.volume=1f-bgmLerp;
             }
             else
             {
@@ -325,7 +328,8 @@ public class MusicPulse : MonoBehaviour {
             }
         }
 
-        currBGM.CheckIntro();
+        if(musicStarted)
+            currBGM.CheckIntro();
 
         currLerp += colorsPerSecond * Time.unscaledDeltaTime;
         if(currLerp >= 1f)
@@ -369,7 +373,7 @@ public class MusicPulse : MonoBehaviour {
                 if(timeSinceLastSpecSample < specSampleTime)
                 {
                     // Eases between the last two samples so the glow does not jump.
-                    pulseFactor=Mathf.Lerp(lastPulseFactor,pulseTarget,timeSinceLastSpecSample*specSampleFreq);
+                    pulseFactor=Mathf.Lerp(lastPulseFactor,pulseTarget,timeSinceLastSpecSample/specSampleTime);
                     timeSinceLastSpecSample += Time.unscaledDeltaTime;
                 }
                 else

@@ -75,7 +75,7 @@ public class MusicPulseApply : MonoBehaviour {
             RendererColor rendColor=materialColors[i];
             // Uses the per-renderer materials, which creates instance copies rather than touching
             // the shared ones.
-            rendColor.renderer.materials[rendColor.materialIndex].SetColor(rendColor.colorProperty,ApplyColorAndPulse(origColors[i]) * (rendColor.minAmount + rendColor.applyFactor));
+            rendColor.renderer.materials[rendColor.materialIndex].SetColor(rendColor.colorProperty,origColors[i] * rendColor.minAmount + ApplyColorAndPulse(origColors[i]) * rendColor.applyFactor);
         }
         //change the colour!
         if(applyColor)

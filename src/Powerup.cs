@@ -179,7 +179,7 @@ public class Powerup : MonoBehaviour
 	
 	void OnTriggerEnter(Collider other)
 	{
-		if(pickedUp)
+		if(pickedUp || !enabled)
 		{
 			return;
 		}

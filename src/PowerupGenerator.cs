@@ -94,7 +94,8 @@ public class PowerupGenerator : MonoBehaviour
 
 				spawnTimeRegular = spawnGroups[i].spawnTime;
 				// set next spawn time
-				if(concurrentPowerups)
+				// With nothing spawned there is nothing to wait for.
+				if(concurrentPowerups || newPowerup.Count == 0)
 				{
 					NextSpawnTime(spawnTimeRegular);
 				}

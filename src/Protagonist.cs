@@ -127,10 +127,7 @@ public class Protagonist : MonoBehaviour
             // Clamped at zero so the check below can test for exactly zero.
             shieldTime = Mathf.Max(shieldTime - Time.deltaTime, 0f);
 
-            if(shieldTime < 1.5f)
-            {
-                animator.SetBool("Shield blink", true);
-            }
+            animator.SetBool("Shield blink", shieldTime > 0f && shieldTime < 1.5f);
 
             // The shield effect stops only when both timed and point shields are gone.
             if(shieldPFX && shieldTime <= 0f && shield <= 0)
@@ -215,6 +212,7 @@ public class Protagonist : MonoBehaviour
 
         // Cancelling first stops an earlier, shorter boost from ending this one early.
         CancelInvoke("EndBoost");
+        CancelInvoke("EndInvincibility");
 
         Invoke("EndBoost", boostTime);
     }

@@ -379,10 +379,7 @@ public class ShopGUI : MonoBehaviour
             // After a reset, "Coins" falls back to 25000 when no stored value is found.
             coins = PlayerData.GetUpgrade("Coins", 25000);
             PlayerData.SetUpgrade("Coins", coins);
-            foreach(CostChart upgrade in upgrades)
-            {
-                upgrade.level = PlayerData.GetUpgrade(upgrade.upgradeData, 0);
-            }
+            Refresh();
         }
     }
 

@@ -39,6 +39,12 @@ public class JobTests
 
         Play.Do("escape", "click Exit to menu", "wait 0.1", "click Start playing");
         Assert.True(Play.Shows("button Continue (5x)"));
+
+        // A menu without a shop still offers the continue.
+        Host.Set(Play.Get<MenuGUI>("Menu"), "shopGUI", null);
+        Play.Do("wait 0.1");
+        Assert.True(Play.Shows("button Continue (5x)"));
+        Assert.True(Play.Shows("button Back"));
     }
 
     [Fact]
@@ -305,6 +311,11 @@ public class JobTests
         Play.Do("click Start playing", "click Start at 1X", "wait 0.1", "escape", "click Restart run", "wait 1");
         Assert.Equal(1f, Time.timeScale);
         Assert.True(GameManager.Instance.currScore > 0);
+
+        // A scene without the unloading animation still pauses.
+        GameGUI.Instance.unloadingAnim = null;
+        Play.Do("escape");
+        Assert.True(Play.Shows("image  [pause-menu]"));
     }
 
     [Fact]
@@ -374,6 +385,8 @@ public class JobTests
 
         MusicPulseApply apply = Play.Get<MusicPulseApply>("Tower");
         Assert.Equal(MusicPulse.currentPulseColor, apply.particleSystems[0].startColor);
+        // The renderer keeps its floor of the original colour, as the shared material does.
+        Assert.Equal(Color.blue * 0.333f + MusicPulse.currentPulseColor * (1f - 0.333f), apply.materialColors[0].renderer.materials[0].GetColor("_EmColor"));
         Assert.NotEqual(Color.red, apply.sharedMaterials[0].sharedMat.GetColor("_EmColor"));
     }
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
@@ -53,7 +55,11 @@ public class ProtagonistTests
         Play.Do("wait 1.1");
         Assert.False(p.isBoosting);
         Assert.True(p.isInvincible);
+        // A new boost within that half second keeps it.
+        p.BoostForSeconds(1f);
         Play.Do("wait 0.5");
+        Assert.Equal(Protagonist.DamageTaken.None, p.TakeDamage(10));
+        Play.Do("wait 1.1");
         Assert.Equal(Protagonist.DamageTaken.Health, p.TakeDamage(10));
     }
 }
@@ -193,6 +199,24 @@ public class PowerupTests
         }
         Assert.Equal(2, Host.objects.Count(o => o.name.EndsWith("(Clone)") && o.GetComponent<Powerup>() != null));
     }
+
+    [Fact]
+    public void WithoutConcurrentPowerupsASpawnOfNothingWaitsForTheNext()
+    {
+        Play.ToGame();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        PowerupGenerator generator = PowerupGenerator.Instance;
+        generator.concurrentPowerups = false;
+        PUSpawnpoints group = generator.spawnGroups[0];
+        PowerupSpawnpoint[] points = group.spawnPoints;
+        group.spawnPoints = new PowerupSpawnpoint[0];
+        Play.DropUntil(() => GameManager.Instance.blockProgress >= 1f);
+        Play.Do("wait 13");
+        Assert.False(PowerupGenerator.noSpawning);
+        group.spawnPoints = points;
+        Play.Do("wait 5.1");
+        Assert.Contains(Host.objects, o => o.name.EndsWith("(Clone)") && o.GetComponent<Powerup>() != null);
+    }
 }
 
 public class ShopTests
@@ -240,8 +264,64 @@ public class MusicTests
         Assert.Equal(new[] { "calm-layer0" }, Host.sounds);
         Play.Do("wait 0.5");
         Assert.Contains("calm-intro", Host.sounds);
+        // The old layer fades out as the new one fades in.
+        BGMHolder[] layers = Play.Private<BGMHolder[]>(Play.Get<MusicPulse>("Music"), "bgms");
+        Assert.Equal(1f, layers[0].source.volume + layers[1].source.volume, 3);
         MusicPulse.SetBGM(7);
         Play.Do("wait 4.5");
         Assert.DoesNotContain(Host.sounds, s => s.Contains("layer3") || s.Contains("layer2"));
+    }
+
+    [Fact]
+    public void ANewLayerStartsAtTheSamePlaceInItsBar()
+    {
+        Play.ToGame();
+        PlayerData.AddTutorial("Tutorial_block_1");
+        Play.Do("enter MusicTrigger", "wait 4.5");
+        MusicPulse.SetBGM(3);
+        Play.Do("wait 1.6");
+        Assert.Contains("calm-layer3", Host.sounds);
+        // Changed at 6 s, two seconds into its four-second bar of 8 beats.
+        Assert.InRange(MusicPulse.currentBeat, 4, 5);
+    }
+
+    [Fact]
+    public void AnIntroWaitsForTheMusicAndSetsMayHaveFewerLayersAndAnotherTempo()
+    {
+        Play.Start("Game");
+        BGMset calm = Host.Find("Music calm").GetComponent<BGMset>();
+        BGMset drive = Host.Find("Music drive").GetComponent<BGMset>();
+        calm.bgms = calm.bgms.Take(3).ToArray();
+        calm.bgms[0].introClip = drive.bgms[1].introClip;
+        drive.bgms = drive.bgms.Take(2).ToArray();
+        drive.BPM = 60f;
+        PlayerData.AddTutorial("Tutorial_block_1");
+        Play.Do("wait 1");
+        Assert.Empty(Host.sounds);
+        Play.Do("enter MusicTrigger", "wait 0.1");
+        Assert.Equal(new[] { "drive-intro" }, Host.sounds);
+        Play.DropUntil(() => GameManager.Instance.currDifficulty == 1);
+        Play.Do("wait 0.1");
+        // The second layer, not playing, takes the next set's at once, tempo and all.
+        BGMHolder second = Play.Private<BGMHolder[]>(Play.Get<MusicPulse>("Music"), "bgms")[1];
+        Assert.Equal("drive-layer1", second.audioClip.name);
+        Assert.Equal(60f, second.bpm);
+    }
+}
+
+public class CloudSaveTests
+{
+    [Fact]
+    public void ALoadedSaveKeepsItsValues()
+    {
+        Play.Start();
+        GameObject cloud = new GameObject("Cloud");
+        cloud.AddComponent<GUIText>();
+        GPGSinitiate gpgs = cloud.AddComponent<GPGSinitiate>();
+        PlayGamesPlatform.Activate();
+        PlayGamesPlatform platform = (PlayGamesPlatform)Social.Active;
+        platform.UpdateState(0, System.Text.Encoding.Default.GetBytes("{\"Coins\":5}"), gpgs);
+        platform.LoadState(0, gpgs);
+        Assert.Equal(5, Play.Private<Dictionary<string, int>>(gpgs, "saveData")["Coins"]);
     }
 }
