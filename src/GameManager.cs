@@ -34,10 +34,10 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// The score is kept as a float so small per-frame gains add up; it is cut to an int only here.
 	/// </summary>
-	public int currScore { get { return (int)score; } private set { } }
+	public int currScore { get { return (int)score; } }
 
-	public int currDifficulty { get { return difficulty; } private set { } }
-	public bool isTurning { get { return rotLerp >= 0f && rotLerp < 1f; } private set { } }
+	public int currDifficulty { get { return difficulty; } }
+	public bool isTurning { get { return rotLerp >= 0f && rotLerp < 1f; } }
 	public bool isCylinderMode { get; private set; }
 	public bool gameEnded { get; private set; }
 

@@ -22,11 +22,6 @@ public class MenuGUI : MonoBehaviour {
         {
             return introPlayed;
         }
-        // The setter does nothing; only IntroEnded changes the backing field.
-        private set
-        {
-
-        }
     }
 
     [System.Serializable]

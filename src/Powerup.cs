@@ -35,10 +35,6 @@ public class Powerup : MonoBehaviour
 			// Reports a colour only while the bar is full.
 			return currColorAlignment == PickupColor.None || currColorAmount < 1f ? PickupColor.None : currColorAlignment;
 		}
-		private set
-		{
-
-		}
 	}
 
 	public static Dictionary<PickupColor, Color> progressColors;
@@ -50,10 +46,6 @@ public class Powerup : MonoBehaviour
 		{
 			// Fades from a half-grey white toward the aligned colour as the bar fills.
 			return Color.Lerp(baseColor, GetColorOf(currColorAlignment), currColorAmount);
-		}
-		private set
-		{
-
 		}
 	}
 

@@ -37,9 +37,6 @@ public class CostChart
 
             return maxLev;
         }
-        private set
-        {
-        }
     }
     private int maxLev = -1;
 }
