@@ -267,10 +267,10 @@ public class GameManager : MonoBehaviour {
 		
 		//may as well batch the achievements here
 
-		if (score >= 200000 && oldScore < 200000) AchievementsManager.UpdateAchievement ("Score high 4", (int)100, true);
-		if (score >= 100000 && oldScore < 100000) AchievementsManager.UpdateAchievement ("Score high 3", (int)100, true);
-		if (score >= 25000 && oldScore < 25000) AchievementsManager.UpdateAchievement ("Score high 2", (int)100, true);
-		if (score >= 10000 && oldScore < 10000) AchievementsManager.UpdateAchievement ("Score high 1", (int)100, true);
+		if (score >= 200000 && oldScore < 200000) AchievementsManager.UpdateAchievement ("Score high 4", 100, true);
+		if (score >= 100000 && oldScore < 100000) AchievementsManager.UpdateAchievement ("Score high 3", 100, true);
+		if (score >= 25000 && oldScore < 25000) AchievementsManager.UpdateAchievement ("Score high 2", 100, true);
+		if (score >= 10000 && oldScore < 10000) AchievementsManager.UpdateAchievement ("Score high 1", 100, true);
 
 		oldScore = score;
 
@@ -356,9 +356,9 @@ public class GameManager : MonoBehaviour {
 			MusicPulse.difficultyUp = CollectableGenerator.difficultyUp = true;
 			difficulty++;
 
-			if (difficulty == 9) AchievementsManager.UpdateAchievement ("Reach 10x", (int)100, true);
+			if (difficulty == 9) AchievementsManager.UpdateAchievement ("Reach 10x", 100, true);
 			flawlessCount++;
-			if (flawlessCount == 6) AchievementsManager.UpdateAchievement("Flawless 5 cylinders", (int)100, true);
+			if (flawlessCount == 6) AchievementsManager.UpdateAchievement("Flawless 5 cylinders", 100, true);
 
 
 			if (gpgs) gpgs.UpdateTopCylinder (difficulty);

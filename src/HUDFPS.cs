@@ -42,7 +42,7 @@ public class HUDFPS : MonoBehaviour
         if(guiFontSize < 0)
         {
             // The font size is computed on the first GUI call and then cached.
-            guiFontSize = Mathf.CeilToInt((float)Screen.width * 0.033f);
+            guiFontSize = Mathf.CeilToInt(Screen.width * 0.033f);
         }
 
         // A rich-text size tag scales the label, and it shows an empty value until the first

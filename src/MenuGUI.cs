@@ -91,7 +91,7 @@ public class MenuGUI : MonoBehaviour {
         exitText=exitTexts[Random.Range(0,exitTexts.Length)];
         // Music setting is stored as 0 or 1 and used directly as listener volume, so "off" also
         // silences sound effects played through the listener.
-        AudioListener.volume=(float)PlayerPrefs.GetInt("Music",1);
+        AudioListener.volume=PlayerPrefs.GetInt("Music",1);
         MusicPulseApply.pulseOn=PlayerPrefs.GetInt("Pulse_colours",1)==1;
 	}
 	
@@ -173,7 +173,7 @@ public class MenuGUI : MonoBehaviour {
                 {
                     musicEnabled=musicEnabled==1? 0:1;
                     PlayerPrefs.SetInt("Music",musicEnabled);
-                    AudioListener.volume=(float)musicEnabled;
+                    AudioListener.volume=musicEnabled;
                 }
                 //pulsating color?
                 if(GUILayout.Button(MusicPulseApply.pulseOn ? "Pulsing glow: On" : "Pulsing glow: Off"))

@@ -149,7 +149,7 @@ public class Protagonist : MonoBehaviour
         {
             if(halfMaxHealth)
             {
-                maxHealth = Mathf.CeilToInt((float)maxHealth / 20f) * 10;
+                maxHealth = Mathf.CeilToInt(maxHealth / 20f) * 10;
             }
         }
 
@@ -162,7 +162,7 @@ public class Protagonist : MonoBehaviour
         {
             if(halfMaxHealth)
             {
-                maxShield = Mathf.CeilToInt((float)maxShield / 20f) * 10;
+                maxShield = Mathf.CeilToInt(maxShield / 20f) * 10;
             }
         }
     }
