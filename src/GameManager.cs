@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		// if startingBlock defined use it, else find the first blockholder in the scene and use it
-		currBlock = startingBlock != null ? startingBlock : currBlock = FindObjectOfType<BlockHolder>();
+		currBlock = startingBlock != null ? startingBlock : FindObjectOfType<BlockHolder>();
 		currBlock.SetSelected (true);
 		Powerup.ResetColor ();
 

@@ -300,8 +300,7 @@ public class MusicPulse : MonoBehaviour {
                 hasOutro &= !hasBreak;
                 if(hasOutro || hasBreak)
                 {
-                    AudioClip introOutroClip;                  
-                    introOutroClip = hasOutro ? lastBGM.outroClip : currBGM.breakClip;
+                    AudioClip introOutroClip = hasOutro ? lastBGM.outroClip : currBGM.breakClip;
                     introOutroSource.PlayOneShot(introOutroClip);
                     // With a stinger the fade lasts exactly the stinger's length.
                     lerpFactor=1f/introOutroClip.length;

@@ -23,7 +23,7 @@ public class PowerupGenerator : MonoBehaviour
 
 	void Start()
 	{
-		Instance = GetComponent<PowerupGenerator>();
+		Instance = this;
 
 		// Sorting is needed by the group search in Update, which stops at the first group above
 		// the current difficulty.

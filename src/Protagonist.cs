@@ -398,18 +398,14 @@ public class Protagonist : MonoBehaviour
 
         if(glowPFX)
         {
-            var temp = glowPFX.transform.position;
             // The glow and trail are moved to the parent before the player is deactivated, keeping
             // their world position, so they stay visible and can fade out.
             glowPFX.transform.parent = transform.parent;
-            glowPFX.transform.position = temp;
             glowPFX.enableEmission = false;
         }
         if(trailPFX)
         {
-            var temp = trailPFX.transform.position;
             trailPFX.transform.parent = transform.parent;
-            trailPFX.transform.position = temp;
             trailPFX.enableEmission = false;
         }
 
