@@ -150,7 +150,7 @@ public class GameGUI : MonoBehaviour {
             widthLerp += Time.deltaTime * GameManager.Instance.runSpeed;
             progScrnRect.width = Mathf.Lerp(lastWidth, targetWidth, widthLerp);
 
-            progressBar.pixelInset = progScrnRect; ;
+            progressBar.pixelInset = progScrnRect;
 
             if(widthLerp >= 1f) {
                 lastWidth = targetWidth;

@@ -286,7 +286,7 @@ public class GameManager : MonoBehaviour {
 		blockSeries = blockSeries > 0 ? blockSeries - 1 : currBlock.nextBlockSeriesLength;
 
 		//if we are in the middle of new blockseries or spawncurrentlistonly, pick a new block from the previous or first in blockseries collection
-		if (spawnCurrentListOnly ? blockSeries <= 1 : true) {
+		if (!spawnCurrentListOnly || blockSeries <= 1) {
 
 			Transform[] choices = currBlockPrefabSet.blockPrefabs;
 			// The last block of a series prefers the final-block list when it has entries, and an

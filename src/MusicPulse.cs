@@ -273,7 +273,7 @@ public class MusicPulse : MonoBehaviour {
         currentBeat = (int)(currBGM.source.time * currBGM.bps);
         // With shiftOnBeat of N, a layer change waits for the first frame of a beat divisible by
         // N; below 1 it changes at once.
-        bool allowShift=shiftOnBeat < 1 || (lastBeat != currentBeat ? currentBeat % shiftOnBeat == 0 : false);
+        bool allowShift=shiftOnBeat < 1 || (lastBeat != currentBeat && currentBeat % shiftOnBeat == 0);
         if(currBGMindex != lastBGMindex && bgmLerp < 0f && allowShift)
         {
             if(currBGMindex >= bgms.Length)
