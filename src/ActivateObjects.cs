@@ -14,14 +14,14 @@ public class ActivateObjects : MonoBehaviour
 
         // All entries must be assigned, because a null entry would throw and skip the remaining
         // objects.
-        foreach(var temp in activate)
+        foreach(var obj in activate)
         {
-            temp.SetActive(true);
+            obj.SetActive(true);
         }
 
-        foreach(var temp in deactivate)
+        foreach(var obj in deactivate)
         {
-            temp.SetActive(false);
+            obj.SetActive(false);
         }
     }
 }

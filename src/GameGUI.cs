@@ -68,11 +68,11 @@ public class GameGUI : MonoBehaviour {
         progFactor = progressBar.GetScreenRect().width / 3f;
         heartRect = heartRectReference ? heartRectReference.GetScreenRect() : new Rect(Screen.width * 0.05f, Screen.height * 0.9f, Screen.width * 0.1f, Screen.width * 0.1f);
         if(heartRectReference) {
-            Vector2 resizedVect = heartRect.center;
+            Vector2 center = heartRect.center;
             // The GUITexture rect has its origin at the bottom left, while OnGUI has it at the top
             // left, so the y of the centre is flipped before use.
-            resizedVect.y = Screen.height - resizedVect.y;
-            heartRect.center = resizedVect;
+            center.y = Screen.height - center.y;
+            heartRect.center = center;
 
             // The reference texture is used only for its position and is removed so it does not
             // draw.
@@ -239,12 +239,12 @@ public class GameGUI : MonoBehaviour {
                     PlayerPrefs.SetInt("Pulse_colours", MusicPulseApply.pulseOn ? 1 : 0);
                 }
                 #endregion Pulsing
-                #region Aniso
+                #region Bloom
                 if(GUILayout.Button(PlayerPrefs.GetInt("Bloom", 1) == 1 ? "Visuals: High" : "Visuals: Normal")) {
                     PlayerPrefs.SetInt("Bloom", PlayerPrefs.GetInt("Bloom", 1) == 1 ? 0 : 1);
                     Camera.main.SendMessage("SetBloom", PlayerPrefs.GetInt("Bloom"));
                 }
-                #endregion Aniso
+                #endregion Bloom
                 if(GUILayout.Button("Exit to menu")) {
                     // The prompt appears only past the first difficulty when no continue point is
                     // stored, since only then would progress be lost.

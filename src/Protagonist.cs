@@ -316,10 +316,10 @@ public class Protagonist : MonoBehaviour
             // The original amount is kept so shield points can be reduced after amount is
             // overwritten. For example, a shield of 4 and a hit of 10 leave 6 damage and a shield
             // of 0.
-            int diff = amount;
+            int originalAmount = amount;
 
             amount = Mathf.Max(0, amount - shield);
-            shield = Mathf.Max(0, shield - diff);
+            shield = Mathf.Max(0, shield - originalAmount);
         }
 
         // Halving is applied after the shield, and integer truncation means a leftover of 1
