@@ -4,7 +4,7 @@ using GooglePlayGames;
 using UnityEngine;
 using Xunit;
 
-// The rules, branches and error paths the jobs rest on.
+// The rules, branches and error paths the features rest on.
 public class ProtagonistTests
 {
     [Fact]

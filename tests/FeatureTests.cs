@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One test a job of the design, from the example's start.
-public class JobTests
+// One test a feature, played from the example's start.
+public class FeatureTests
 {
     [Fact]
     public void TitleGoesFromLogoToTapToStartToIntroToMenu()
